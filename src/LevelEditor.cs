@@ -176,8 +176,9 @@ public class LevelEditor : MonoBehaviour
                 }
             }
 
-            foreach (LevelPart teleporta in tempTeleport)
+            for (int t = 0; t < tempTeleport.Count; t++)
             {
+                LevelPart teleporta = tempTeleport[t];
                 if (teleporta != null)
                 {
                     Teleport tttt = teleporta.GetComponent<Teleport>();
