@@ -60,9 +60,7 @@ public class LevelEditor : MonoBehaviour
 
         levelParts.Clear();
         LevelPart[] tempArray = FindObjectsOfType(typeof(LevelPart)) as LevelPart[];
-        // This local hides the field, so the starting total only reaches the label; the field
-        // stays 0 until Load or Place recounts it.
-        int resultPrice = 0;
+        resultPrice = 0;
 
         foreach (LevelPart temp in tempArray)
         {
@@ -418,15 +416,17 @@ public class LevelEditor : MonoBehaviour
                         // separate under "!NoCombine" so it can be deleted.
                         if (newObj.GetComponent<LevelPart>().combine && !VK.loadedLevelData.editorMode)
                         {
+                            int partVerts = 0;
                             foreach (MeshFilter mesh in meshData)
                             {
-                                vertsVount += mesh.mesh.vertices.Length;
+                                partVerts += mesh.mesh.vertices.Length;
                             }
+                            vertsVount += partVerts;
 
                             // Vertices are counted across the parts of the current dummy, and once
                             // the total passes 60000 that dummy is merged and a new one started.
-                            // The part that pushed it over goes into the new dummy and the count
-                            // restarts at 0, so that part's vertices are not counted.
+                            // The part that pushed it over goes into the new dummy and starts its
+                            // count.
                             if (vertsVount <= 60000)
                             {
                                 newObj.transform.parent = combineDummies[combineDummies.Count - 1].transform;
@@ -443,7 +443,7 @@ public class LevelEditor : MonoBehaviour
                                 currentStep += 10;
                                 combineDummies.Add(Instantiate(combineDummyPrefab) as GameObject);
                                 newObj.transform.parent = combineDummies[combineDummies.Count - 1].transform;
-                                vertsVount = 0;
+                                vertsVount = partVerts;
                             }
                         }
                         else
@@ -559,21 +559,12 @@ public class LevelEditor : MonoBehaviour
         {
             if (Input.GetKeyDown(KeyCode.LeftArrow) || Input.GetKeyDown(KeyCode.A))
             {
-                // Wraps the rotation between 0 and 3 both ways.
-                cameraRotation++;
-                if (cameraRotation >= 4)
-                {
-                    cameraRotation = 0;
-                }
+                CameraL();
             }
 
             if (Input.GetKeyDown(KeyCode.RightArrow) || Input.GetKeyDown(KeyCode.D))
             {
-                cameraRotation--;
-                if (cameraRotation < 0)
-                {
-                    cameraRotation = 3;
-                }
+                CameraR();
             }
         }
     }
@@ -880,10 +871,10 @@ public class LevelEditor : MonoBehaviour
                 levelParts.Add(temp);
                 resultPrice += temp.price;
             }
-            // Same recount as after placing, so the price shown matches the parts that are still
-            // there.
-            resultPrice -= currentSelectedObject.GetComponent<LevelPart>().price;
-            levelParts.Remove(currentSelectedObject.GetComponent<LevelPart>());
+            // Same recount as after placing; the preview is inactive here, so its price is taken
+            // off only when the recount held it.
+            if (levelParts.Remove(currentSelectedObject.GetComponent<LevelPart>()))
+                resultPrice -= currentSelectedObject.GetComponent<LevelPart>().price;
             gui.priceLabel.text = resultPrice.ToString() + "/10000";
             gui.priceSlider.value = (float)resultPrice / 10000f;
         }
@@ -938,17 +929,11 @@ public class LevelEditor : MonoBehaviour
             if (!currentSelectedObject)
             {
       
-                foreach (GameObject temp in partsPrefab)
-                {
-                    if (temp.GetComponent<LevelPart>().index == currentSelectedPrefab)
-                    {
-                        currentSelectedObject = Instantiate(temp, lastKnownPosition, temp.transform.rotation) as GameObject;
-                    }
-                }
+                GameObject temp = partsPrefab[currentSelectedPrefab];
+                currentSelectedObject = Instantiate(temp, lastKnownPosition, temp.transform.rotation) as GameObject;
             }
             // Tilt comes from the prefab's x angle and the turn from currentRotation in 90 degree
-            // steps. The index used is a list position, which SelectByIndex stores in
-            // currentSelectedPrefab.
+            // steps. currentSelectedPrefab is a list position, as SelectByIndex stores it.
             currentSelectedObject.transform.eulerAngles = new Vector3(partsPrefab[currentSelectedPrefab].transform.eulerAngles.x, currentRotation * 90, 0);
 
             // The preview is moved to last frame's cursor before the cursor is recomputed, so it
