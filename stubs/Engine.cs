@@ -13,7 +13,7 @@ namespace UnityEngine
 {
 	public static class Engine
 	{
-		public const float FrameTime = 1 / 60f;
+		const float FrameTime = 1 / 60f;
 		internal static List<GameObject> objects = new List<GameObject>();
 
 		class Routine { public MonoBehaviour owner; public IEnumerator body; public float resume; }

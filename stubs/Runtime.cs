@@ -17,7 +17,7 @@ namespace UnityEngine
 
 	public enum KeyCode { A, D, F, R, LeftArrow, RightArrow, LeftShift }
 
-	public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
+	public enum TouchPhase { Began, Moved }
 
 	public struct Touch
 	{
