@@ -68,14 +68,7 @@ namespace UnityEngine
 				}
 		}
 
-		static List<MonoBehaviour> Behaviours()
-		{
-			List<MonoBehaviour> all = new List<MonoBehaviour>();
-			foreach (GameObject go in objects.ToArray())
-				foreach (Component c in go.components)
-					if (c is MonoBehaviour) all.Add((MonoBehaviour)c);
-			return all;
-		}
+		static MonoBehaviour[] Behaviours() { return (MonoBehaviour[])Object.FindObjectsOfType(typeof(MonoBehaviour)); }
 
 		static bool Live(MonoBehaviour b) { return b && b.enabled && b.gameObject.activeInHierarchy; }
 
@@ -233,15 +226,12 @@ namespace UnityEngine
 
 		static void Physics()
 		{
-			foreach (GameObject go in objects.ToArray())
-			{
-				Rigidbody body = go.GetComponent<Rigidbody>();
-				if (body && !body.isKinematic && go.activeInHierarchy)
+			foreach (Rigidbody body in (Rigidbody[])Object.FindObjectsOfType(typeof(Rigidbody)))
+				if (!body.isKinematic)
 				{
 					body.velocity *= Mathf.Clamp01(1 - body.drag * Time.fixedDeltaTime);
-					go.transform.position += body.velocity * Time.fixedDeltaTime;
+					body.transform.position += body.velocity * Time.fixedDeltaTime;
 				}
-			}
 			BoxCollider[] boxes = (BoxCollider[])Object.FindObjectsOfType(typeof(BoxCollider));
 			HashSet<Tuple<BoxCollider, BoxCollider>> now = new HashSet<Tuple<BoxCollider, BoxCollider>>();
 			for (int i = 0; i < boxes.Length; i++)
