@@ -199,7 +199,7 @@ public class LevelEditor : MonoBehaviour
                 // three Euler angles, the prefab index, then inLevelIndex. Casting to int
                 // truncates, so a part at y 1.5 is stored as 3, and fractional x or z would be
                 // lost.
-                string tempResult = (int)temp.transform.position.x + ":" + (int)(temp.transform.position.y / 0.5f) + ":" + (int)temp.transform.position.z + ":" + (int)temp.transform.eulerAngles.x + ":" + (int)temp.transform.eulerAngles.y + ":" + (int)temp.transform.eulerAngles.z + ":" + temp.index + ":" + temp.inLevelIndex;
+                string tempResult = (int)temp.transform.position.x + ":" + (int)(temp.transform.position.y / 0.5f) + ":" + (int)temp.transform.position.z + ":" + Mathf.RoundToInt(temp.transform.eulerAngles.x) + ":" + Mathf.RoundToInt(temp.transform.eulerAngles.y) + ":" + Mathf.RoundToInt(temp.transform.eulerAngles.z) + ":" + temp.index + ":" + temp.inLevelIndex;
                 if (result == string.Empty)
                 {
                     result = tempResult;
@@ -396,9 +396,9 @@ public class LevelEditor : MonoBehaviour
                         newObj.GetComponent<LevelPart>().inLevelIndex = inLevelIndex;
                         levelParts.Add(newObj.GetComponent<LevelPart>());
 
-                        if (lastIndex < inLevelIndex)
+                        if (lastIndex <= inLevelIndex)
                         {
-                            lastIndex = inLevelIndex;
+                            lastIndex = inLevelIndex + 1;
                         }
 
                         resultPrice += newObj.GetComponent<LevelPart>().price;
@@ -758,8 +758,8 @@ public class LevelEditor : MonoBehaviour
                     currentSelectedObject.GetComponent<StartBlock>().editorMode = false;
                 }
                 GameObject newObj = Instantiate(currentSelectedObject, currentSelectedObject.transform.position, currentSelectedObject.transform.rotation) as GameObject;
-                // Each placed part takes the next inLevelIndex; Load sets lastIndex to the highest
-                // index read back.
+                // Each placed part takes the next inLevelIndex; Load sets lastIndex to one past the
+                // highest index read back.
                 newObj.GetComponent<LevelPart>().inLevelIndex = lastIndex;
 
                 lastIndex++;

@@ -146,6 +146,7 @@ namespace UnityEngine
 		public static float Clamp01(float v) { return Clamp(v, 0, 1); }
 		public static float Lerp(float a, float b, float t) { return a + (b - a) * Clamp01(t); }
 		public static float Sqrt(float f) { return (float)Math.Sqrt(f); }
+		public static int RoundToInt(float f) { return (int)Math.Round(f); }
 	}
 
 	public static class Random

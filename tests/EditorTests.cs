@@ -160,9 +160,15 @@ public class EditorTests
 	{
 		string parts = "$1:2:3:0:90:0:0:4$0:0:5:0:270:0:20:7$2:0:0:0:0:0:108:5$5:0:0:0:0:0:108:6";
 		Game game = Run.Load(true, parts);
+		// A quarter turn that reads back a little under 90 is still saved as 90.
+		game.Parts(0).Single().transform.rotation = Quaternion.Euler(0, 89.99f, 0);
 		game.Do("press SaveLevel");
 		Assert.Equal("test#0#" + Run.Start + parts, PlayerPrefs.GetString("ownLevel0"));
 		Assert.True(game.editor.gui.saved.enabled);
+
+		// A part placed after loading is numbered past the highest loaded index.
+		game.Do("press SelectByIndex 0", "frames 1", "press Place");
+		Assert.Equal(new[] { 4, 8 }, game.Parts(0).Select(p => p.inLevelIndex));
 	}
 
 	[Fact]
