@@ -13,9 +13,9 @@ public class Bridge : MonoBehaviour {
 	// Update is called once per frame
 	void Update () {
 		
-		// Parent yaw in quarter turns: 0, 90, 180 and 270 degrees give 0 to 3; an off-grid yaw
-		// truncates, and a yaw outside 0-359 matches no branch.
-		rotation = (int)(transform.parent.eulerAngles.y / 90.0f);
+		// Parent yaw in quarter turns: 0, 90, 180 and 270 degrees give 0 to 3; a yaw that reads
+		// back a little off its quarter rounds to it.
+		rotation = Mathf.RoundToInt(transform.parent.eulerAngles.y / 90.0f) % 4;
 		
 		// Torque is applied only while the bridge's forward tips upward, pushing it back toward
 		// level.

@@ -45,9 +45,9 @@ public class LevelPart : MonoBehaviour
 			rigidbody.isKinematic = true;
 		}
 
-		// Yaw in quarter turns: 0 or 180 degrees gives 0 or 2, 90 or 270 gives 1 or 3. Casting to
-		// int truncates, so 89.9 degrees counts as 0.
-		int rotationIndex = (int)transform.rotation.eulerAngles.y / 90;
+		// Yaw in quarter turns: 0 or 180 degrees gives 0 or 2, 90 or 270 gives 1 or 3. It rounds,
+		// so 89.9 degrees counts as 1.
+		int rotationIndex = Mathf.RoundToInt(transform.rotation.eulerAngles.y / 90) % 4;
 
 		foreach(SavedRigidbodyParams savedParams in rigidbodyParams)
 		{

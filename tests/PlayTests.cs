@@ -145,6 +145,14 @@ public class PlayTests
 		plank.rotation = Quaternion.Euler(-20, 0, 0);
 		game.Frames(1);
 		Assert.True(plank.rigidbody.angularVelocity.x > 0);
+
+		// A bridge turned a quarter that reads back a little under 90 still takes the quarter's
+		// branch.
+		plank.parent.rotation = Quaternion.Euler(0, 89.99f, 0);
+		plank.rotation = Quaternion.Euler(-20, 89.99f, 0);
+		plank.rigidbody.angularVelocity = Vector3.zero;
+		game.Frames(1);
+		Assert.True(plank.rigidbody.angularVelocity.z < 0);
 	}
 
 	[Fact]
@@ -159,6 +167,9 @@ public class PlayTests
 		LevelPart[] bridges = game.Parts(14);
 		Assert.Equal(frozen | RigidbodyConstraints.FreezePositionZ, bridges[0].rigidbodyToEnable[0].constraints);
 		Assert.Equal(frozen | RigidbodyConstraints.FreezePositionX, bridges[1].rigidbodyToEnable[0].constraints);
+		GameObject turned = (GameObject)Object.Instantiate(game.editor.partsPrefab[5], Vector3.zero, Quaternion.Euler(0, 89.99f, 0));
+		game.Frames(1);
+		Assert.Equal(frozen | RigidbodyConstraints.FreezePositionX, turned.GetComponent<LevelPart>().rigidbodyToEnable[0].constraints);
 
 		Rigidbody plank = bridges[0].rigidbodyToEnable[0];
 		Assert.False(plank.isKinematic);
