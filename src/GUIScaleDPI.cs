@@ -5,8 +5,9 @@ public class GUIScaleDPI : MonoBehaviour {
 	// Use this for initialization
 	void Start () {
 	
-		// The editor's reported dpi is skipped, keeping the UIRoot's configured size.
-		if (Application.isEditor)
+		// The editor's reported dpi is skipped, and so is a dpi of 0 that a platform gives when it
+		// cannot tell, keeping the UIRoot's configured size.
+		if (Application.isEditor || Screen.dpi == 0)
 			return;
 		
 		UIRoot root = GetComponent<UIRoot>();

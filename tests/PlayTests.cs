@@ -207,6 +207,7 @@ public class PlayTests
 	[Theory]
 	[InlineData(400, 300, 400, 800, 450)]
 	[InlineData(1600, 900, 100, 3230, 1817)]
+	[InlineData(1600, 900, 0, 800, 450)]
 	public void TheUIRootIsSizedByTheScreensDiagonalWithAFloorOfFiveInches(int w, int h, float dpi, int width, int height)
 	{
 		Screen.width = w;
