@@ -254,7 +254,7 @@ public class LevelEditor : MonoBehaviour
         {
             if (temp.index != 37)
             {
-                Destroy(temp.gameObject);
+                DestroyImmediate(temp.gameObject);
             }
         }
         levelParts.Clear();
@@ -858,7 +858,7 @@ public class LevelEditor : MonoBehaviour
                     // Index 37 is never deleted, here or in ReallyClear.
                     if (temp.index != 37)//KontrollDon geht net weg
                     {
-                        Destroy(temp.gameObject);
+                        DestroyImmediate(temp.gameObject);
                     }
                 }
             }

@@ -35,6 +35,7 @@ namespace UnityEngine
 
 		public static void Destroy(Object obj) { Engine.Destroy(obj); }
 		public static void Destroy(Object obj, float t) { Engine.After(t, () => Engine.Destroy(obj)); }
+		public static void DestroyImmediate(Object obj) { Engine.Destroy(obj); }
 
 		// Live components on active objects, as an array of the asked type.
 		public static Object[] FindObjectsOfType(Type type)
