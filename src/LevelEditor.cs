@@ -176,18 +176,18 @@ public class LevelEditor : MonoBehaviour
 
             for (int t = 0; t < tempTeleport.Count; t++)
             {
-                LevelPart teleporta = tempTeleport[t];
-                if (teleporta != null)
+                LevelPart teleportPart = tempTeleport[t];
+                if (teleportPart != null)
                 {
-                    Teleport tttt = teleporta.GetComponent<Teleport>();
-                    if (tttt.connectedTP)
+                    Teleport teleport = teleportPart.GetComponent<Teleport>();
+                    if (teleport.connectedTP)
                     {
-                        levelParts.Add(teleporta);
-                        levelParts.Add(tttt.connectedTP.GetComponent<LevelPart>());
+                        levelParts.Add(teleportPart);
+                        levelParts.Add(teleport.connectedTP.GetComponent<LevelPart>());
                         // Nulling the partner's slot keeps the loop from adding the same pair a
                         // second time when it reaches the partner. A part whose connectedTP is
                         // empty is not written at all.
-                        tempTeleport[tempTeleport.IndexOf(tttt.connectedTP.GetComponent<LevelPart>())] = null;
+                        tempTeleport[tempTeleport.IndexOf(teleport.connectedTP.GetComponent<LevelPart>())] = null;
                     }
                 }
             }
@@ -289,9 +289,9 @@ public class LevelEditor : MonoBehaviour
         bool lastEdit = editMode;
         editMode = true;
         gui.loadingWindow.SetActive(true);
-        char[] dc1 = new char[] { '$' };
-        char[] dc2 = new char[] { ':' };
-        string[] objects = input.Split(dc1);
+        char[] partSeparator = new char[] { '$' };
+        char[] fieldSeparator = new char[] { ':' };
+        string[] objects = input.Split(partSeparator);
         // The progress total starts as parts to destroy plus records to parse, and grows by 10 for
         // every mesh combine and by 1 per index 108 part, so the slider keeps below 1 until the
         // final UpdateLoadingSlider(1).
@@ -317,7 +317,7 @@ public class LevelEditor : MonoBehaviour
         yield return new WaitForEndOfFrame();
         resultPrice = 0;
 
-        int vertsVount = 0;
+        int vertsCount = 0;
 
         List<GameObject> combineDummies = new List<GameObject>(0);
 
@@ -337,7 +337,7 @@ public class LevelEditor : MonoBehaviour
         {
             Vector3 position = Vector3.zero;
             Quaternion rotation = Quaternion.identity;
-            string[] decodedObject = obj.Split(dc2);
+            string[] decodedObject = obj.Split(fieldSeparator);
             // Records without exactly eight fields are skipped, which also absorbs an empty string
             // from a leading or doubled '$'.
             if (decodedObject.Length == 8)
@@ -421,13 +421,13 @@ public class LevelEditor : MonoBehaviour
                             {
                                 partVerts += mesh.mesh.vertices.Length;
                             }
-                            vertsVount += partVerts;
+                            vertsCount += partVerts;
 
                             // Vertices are counted across the parts of the current dummy, and once
                             // the total passes 60000 that dummy is merged and a new one started.
                             // The part that pushed it over goes into the new dummy and starts its
                             // count.
-                            if (vertsVount <= 60000)
+                            if (vertsCount <= 60000)
                             {
                                 newObj.transform.parent = combineDummies[combineDummies.Count - 1].transform;
                             }
@@ -443,7 +443,7 @@ public class LevelEditor : MonoBehaviour
                                 currentStep += 10;
                                 combineDummies.Add(Instantiate(combineDummyPrefab) as GameObject);
                                 newObj.transform.parent = combineDummies[combineDummies.Count - 1].transform;
-                                vertsVount = partVerts;
+                                vertsCount = partVerts;
                             }
                         }
                         else
@@ -478,7 +478,7 @@ public class LevelEditor : MonoBehaviour
         }
 
         // Merges whatever is left in the last dummy after all records are read.
-        if (vertsVount > 0 && !VK.loadedLevelData.editorMode)
+        if (vertsCount > 0 && !VK.loadedLevelData.editorMode)
         {
             length += 10;
             yield return new WaitForEndOfFrame();
@@ -950,27 +950,27 @@ public class LevelEditor : MonoBehaviour
 
                 if (Input.touchCount > 0)
                 {
-                    Touch touchFour = Input.GetTouch(0);
-                    if (touchFour.phase == TouchPhase.Moved)
+                    Touch touch = Input.GetTouch(0);
+                    if (touch.phase == TouchPhase.Moved)
                     {
-                        Vector2 deltaPos = touchFour.deltaPosition;
+                        Vector2 deltaPos = touch.deltaPosition;
                         if (cameraRotation == 0)
                         {
                             // A drag pans the look-at point against the finger, scaled by the
                             // touch deltaTime and 10, with axes chosen by the camera rotation.
-                            cameraCurrentLookAt -= Vector3.right * touchFour.deltaTime * deltaPos.x * 10 + Vector3.forward * touchFour.deltaTime * deltaPos.y * 10;
+                            cameraCurrentLookAt -= Vector3.right * touch.deltaTime * deltaPos.x * 10 + Vector3.forward * touch.deltaTime * deltaPos.y * 10;
                         }
                         if (cameraRotation == 1)
                         {
-                            cameraCurrentLookAt -= Vector3.forward * touchFour.deltaTime * deltaPos.x * 10 + Vector3.left * touchFour.deltaTime * deltaPos.y * 10;
+                            cameraCurrentLookAt -= Vector3.forward * touch.deltaTime * deltaPos.x * 10 + Vector3.left * touch.deltaTime * deltaPos.y * 10;
                         }
                         if (cameraRotation == 2)
                         {
-                            cameraCurrentLookAt -= Vector3.left * touchFour.deltaTime * deltaPos.x * 10 + Vector3.back * touchFour.deltaTime * deltaPos.y * 10;
+                            cameraCurrentLookAt -= Vector3.left * touch.deltaTime * deltaPos.x * 10 + Vector3.back * touch.deltaTime * deltaPos.y * 10;
                         }
                         if (cameraRotation == 3)
                         {
-                            cameraCurrentLookAt -= Vector3.back * touchFour.deltaTime * deltaPos.x * 10 + Vector3.right * touchFour.deltaTime * deltaPos.y * 10;
+                            cameraCurrentLookAt -= Vector3.back * touch.deltaTime * deltaPos.x * 10 + Vector3.right * touch.deltaTime * deltaPos.y * 10;
                         }
                     }
                 }
