@@ -25,7 +25,7 @@ public class BreakObject : MonoBehaviour {
 				editor.destroyedParts.Add(new DestroyedPart(transform.position, transform.rotation, GetComponent<LevelPart>().index));
 				
 				foreach(GameObject mini in miniObjects) {
-					Destroy(mini.gameObject, UnityEngine.Random.Range(1.5f,4f));
+					Destroy(mini, UnityEngine.Random.Range(1.5f,4f));
 					mini.SetActive(true);
 				}
 				// Fragments vanish within 1.5 to 4 seconds, so none outlast their parent.

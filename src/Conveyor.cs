@@ -14,13 +14,13 @@ public class Conveyor : MonoBehaviour {
 	
 	void OnTriggerStay(Collider other)
 	{
-		if (other.collider.rigidbody)
-		if (!other.collider.rigidbody.isKinematic)
+		if (other.rigidbody)
+		if (!other.rigidbody.isKinematic)
 		{
 			// Eases the body's velocity toward the belt's right axis each step; a higher speed
 			// converges faster.
-			other.collider.rigidbody.velocity 
-			= Vector3.Lerp(other.collider.rigidbody.velocity, transform.right, Time.fixedDeltaTime * speed);
+			other.rigidbody.velocity 
+			= Vector3.Lerp(other.rigidbody.velocity, transform.right, Time.fixedDeltaTime * speed);
 		}
 		
 	}

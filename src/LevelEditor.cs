@@ -69,7 +69,7 @@ public class LevelEditor : MonoBehaviour
         }
 
         gui.priceLabel.text = resultPrice.ToString() + "/10000";
-        gui.priceSlider.value = (float)resultPrice / 10000f;
+        gui.priceSlider.value = resultPrice / 10000f;
 
 
         destroyedParts.Clear();
@@ -286,7 +286,6 @@ public class LevelEditor : MonoBehaviour
 
         ballController.myBall.rigidbody.isKinematic = true;
 
-        bool lastEdit = editMode;
         editMode = true;
         gui.loadingWindow.SetActive(true);
         char[] partSeparator = new char[] { '$' };
@@ -307,7 +306,7 @@ public class LevelEditor : MonoBehaviour
         {
             Destroy(temp.gameObject);
             currentStep++;
-            UpdateLoadingSlider((float)currentStep / (float)length);
+            UpdateLoadingSlider((float)currentStep / length);
             yield return new WaitForEndOfFrame();
         }
 
@@ -463,10 +462,10 @@ public class LevelEditor : MonoBehaviour
                 }
 
                 gui.priceLabel.text = resultPrice.ToString() + "/10000";
-                gui.priceSlider.value = (float)resultPrice / 10000f;
+                gui.priceSlider.value = resultPrice / 10000f;
 
                 currentStep++;
-                UpdateLoadingSlider((float)currentStep / (float)length);
+                UpdateLoadingSlider((float)currentStep / length);
                 // partLoaded is reset on each matched part, so the coroutine yields one frame per
                 // loaded part.
                 if (partLoaded >= 1)
@@ -506,8 +505,7 @@ public class LevelEditor : MonoBehaviour
         yield return new WaitForSeconds(1.5f);
         gui.loadingWindow.SetActive(false);
         ballController.myBall.rigidbody.isKinematic = false;
-        // The edit flag was forced on during loading and is now set to the level's editorMode; the
-        // value in lastEdit is never restored.
+        // The edit flag was forced on during loading and is now set to the level's editorMode.
         editMode = VK.loadedLevelData.editorMode;
         Restartlevel();
 
@@ -734,8 +732,7 @@ public class LevelEditor : MonoBehaviour
     {
         cameraCurrentLookAt = ballController.myBall.transform.position;
         // Height steps are half units, so a ball at y 1.2 gives 2.
-        int currentHeight = (int)(ballController.myBall.transform.position.y / 0.5f);
-        currentHeigth = currentHeight;
+        currentHeigth = (int)(ballController.myBall.transform.position.y / 0.5f);
     }
 
     public void Place()
@@ -790,7 +787,7 @@ public class LevelEditor : MonoBehaviour
                 resultPrice -= currentSelectedObject.GetComponent<LevelPart>().price;
                 levelParts.Remove(currentSelectedObject.GetComponent<LevelPart>());
                 gui.priceLabel.text = resultPrice.ToString() + "/10000";
-                gui.priceSlider.value = (float)resultPrice / 10000f;
+                gui.priceSlider.value = resultPrice / 10000f;
             }
             else
             {
@@ -876,7 +873,7 @@ public class LevelEditor : MonoBehaviour
             if (levelParts.Remove(currentSelectedObject.GetComponent<LevelPart>()))
                 resultPrice -= currentSelectedObject.GetComponent<LevelPart>().price;
             gui.priceLabel.text = resultPrice.ToString() + "/10000";
-            gui.priceSlider.value = (float)resultPrice / 10000f;
+            gui.priceSlider.value = resultPrice / 10000f;
         }
     }
 
@@ -922,7 +919,7 @@ public class LevelEditor : MonoBehaviour
                 Camera.main.transform.position = Vector3.Lerp(Camera.main.transform.position, cameraCurrentLookAt + Vector3.up * ((currentHeigth * 0.5f) + ballController.upOffset * 3) + Vector3.right * ballController.backOffset * 2, Time.deltaTime * 5);
             }
            
-            Camera.main.transform.LookAt(cameraCurrentLookAt + Vector3.up * (float)currentHeigth * 0.5f);
+            Camera.main.transform.LookAt(cameraCurrentLookAt + Vector3.up * currentHeigth * 0.5f);
             
             floor.transform.position = Vector3.up * 0.5f * currentHeigth;
 
@@ -980,8 +977,7 @@ public class LevelEditor : MonoBehaviour
             {
              
                 cameraCurrentLookAt = ballController.myBall.transform.position;
-                int currentHeight = (int)(ballController.myBall.transform.position.y / 0.5f);
-                currentHeigth = currentHeight;
+                currentHeigth = (int)(ballController.myBall.transform.position.y / 0.5f);
             }
 
             if (currentSelectedObject.GetComponent<LevelPart>())
@@ -1026,8 +1022,7 @@ public class LevelEditor : MonoBehaviour
     public void CameraToBall()
     {
         cameraCurrentLookAt = ballController.myBall.transform.position;
-        int currentHeight = (int)(ballController.myBall.transform.position.y / 0.5f);
-        currentHeigth = currentHeight;
+        currentHeigth = (int)(ballController.myBall.transform.position.y / 0.5f);
     }
 
     public void Restartlevel()
@@ -1151,7 +1146,7 @@ public class LevelEditor : MonoBehaviour
         gui.currentSelectedSprite.spriteName = index.ToString();
         if (currentSelectedObject)
         {
-            Destroy(currentSelectedObject.gameObject);
+            Destroy(currentSelectedObject);
         }
         foreach (GameObject temp in partsPrefab)
         {

@@ -98,9 +98,8 @@ public class LevelPart : MonoBehaviour
 
 		foreach(GameObject go in objectsToZeroRotation)
 		{
-			// Identity times a rotation is just that rotation, so this sets world rotation -90
-			// degrees about X.
-			go.transform.rotation = Quaternion.identity * Quaternion.Euler(new Vector3(-90, 0,0));
+			// Sets world rotation -90 degrees about X.
+			go.transform.rotation = Quaternion.Euler(new Vector3(-90, 0,0));
 		}
 
 		int i = 0;

@@ -2,7 +2,7 @@ using UnityEngine;
 using System;
 
 [Serializable]
-public class LoadedLevelData : System.Object {
+public class LoadedLevelData {
 	public int slotIndex;
 	/// <summary>
 	/// Teleport shows link lines only with editorMode set and releaseMode clear.
